@@ -15,7 +15,7 @@ public class Program {
 		Run(1);
 		for (int frame = 1; !orbit.gameOverPanel.gameObject.active; frame++) {
 			if (frame == (args.Length > 1 ? int.Parse(args[1]) : 600)) Input.keys.Remove("space");
-			Engine.Frame();
+			Run(1);
 			if (frame % 150 == 0) Console.WriteLine(orbit.scoreText.text + " | " + orbit.lifeText.text + " | " + orbit.levelText.text);
 		}
 		Console.WriteLine(orbit.currentScore.text + " | " + orbit.bestScore.text);
@@ -44,7 +44,7 @@ public class Program {
 		for (int i = 0; i < frames; i++) Engine.Frame();
 	}
 
-	static public Orbit GameScene () {
+	static public void GameScene () {
 		foreach (string sound in new[] { "Main Song", "Lap Completed", "Asteroid Explosion", "Shield Hit Asteroid", "Life Hit", "Boost Hit", "Shield Hit", "Ship Explosion" })
 			new GameObject(sound).AddComponent<AudioSource>();
 		GameObject planet = new GameObject("Planet") { tag = "planet", radius = 3 };
@@ -68,15 +68,14 @@ public class Program {
 		ship.AddComponent<Asteroids>().asteroid = Prefab("asteroid", 0.5f);
 		ship.AddComponent<Items>().items = new[] { Prefab("viada", 0.5f), Prefab("boost", 0.5f), Prefab("shield", 0.5f) };
 		ship.AddComponent<AdsManager>();
-		return orbit;
 	}
 
-	static public Scoreboard ScoreboardScene () {
+	static public void ScoreboardScene () {
 		new GameObject("Form Panel");
 		new GameObject("Player Name Field").AddComponent<Text>();
 		new GameObject("Score Text").AddComponent<GUIText>();
 		new GameObject("Best Score Text").AddComponent<GUIText>();
-		return new GameObject("Scoreboard").AddComponent<Scoreboard>();
+		new GameObject("Scoreboard").AddComponent<Scoreboard>();
 	}
 
 	static Text Label (string text) {

@@ -9,7 +9,7 @@ using System.Threading;
 
 public class ScoreServer {
 	class Player { public string name = ""; public int best; }
-	Dictionary<string, Player> players = new Dictionary<string, Player>();
+	Dictionary<string, Player> players = new();
 
 	public ScoreServer (int port) {
 		HttpListener listener = new HttpListener();
