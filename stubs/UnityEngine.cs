@@ -174,9 +174,9 @@ namespace UnityEngine {
 		}
 
 		static public void Frame () {
-			foreach (GameObject g in objects.ToArray()) if (g.active) Call(g, "Start");
+			foreach (GameObject g in objects.ToArray()) Call(g, "Start");
 			if (Time.timeScale > 0) {
-				foreach (GameObject g in objects.ToArray()) if (g.active) Call(g, "FixedUpdate");
+				foreach (GameObject g in objects.ToArray()) Call(g, "FixedUpdate");
 				List<GameObject> solid = objects.FindAll(g => g.active && g.radius > 0);
 				foreach (GameObject a in solid)
 					foreach (GameObject b in solid) {
