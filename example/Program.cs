@@ -19,6 +19,7 @@ public class Program {
 			if (frame % 150 == 0) Console.WriteLine(orbit.scoreText.text + " | " + orbit.lifeText.text + " | " + orbit.levelText.text);
 		}
 		Console.WriteLine(orbit.currentScore.text + " | " + orbit.bestScore.text);
+		Run(1);
 		orbit.ScoreBoard();
 		Run(1);
 		Scoreboard board = GameObject.Find("Scoreboard").GetComponent<Scoreboard>();

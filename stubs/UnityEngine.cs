@@ -150,9 +150,10 @@ namespace UnityEngine {
 
 	public class WWW {
 		static HttpClient http = new();
-		public string text;
-		public bool isDone = true;
-		public WWW (string url, WWWForm form) { text = http.PostAsync(url, new FormUrlEncodedContent(form.fields)).Result.Content.ReadAsStringAsync().Result; }
+		System.Threading.Tasks.Task<string> task;
+		public string text => task.Result;
+		public bool isDone => task.IsCompleted;
+		public WWW (string url, WWWForm form) { task = http.PostAsync(url, new FormUrlEncodedContent(form.fields)).ContinueWith(t => t.Result.Content.ReadAsStringAsync().Result); }
 	}
 
 	/* One frame of the engine's loop: Start, FixedUpdate, collisions, time, coroutines */

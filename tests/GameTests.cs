@@ -39,11 +39,13 @@ public class GameTests {
 	}
 
 	static void Register (string name) {
+		Program.Run(1);
 		PlayerPrefs.SetString("player_name", "");
 		Application.LoadLevel("ScoreboardScene");
 		Program.Run(1);
 		GameObject.Find("Player Name Field").GetComponent<UnityEngine.UI.Text>().text = name;
 		GameObject.Find("Scoreboard").GetComponent<Scoreboard>().RegisterPlayerName();
+		Assert.NotNull(GameObject.Find("Form Panel"));
 		Program.Run(3);
 	}
 
@@ -217,7 +219,7 @@ public class GameTests {
 		foreach ((string code, int best) in new[] { ("Zoe", 5000), ("Max", 6000) }) {
 			PlayerPrefs.SetString("playerCode", code);
 			PlayerPrefs.SetInt("bestScoreNew", best);
-			WebServices.SendPlayerData().MoveNext();
+			Engine.Step(WebServices.SendPlayerData());
 			Register(code);
 		}
 		Assert.Null(GameObject.Find("Form Panel"));

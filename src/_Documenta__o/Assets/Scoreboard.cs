@@ -27,19 +27,20 @@ public class Scoreboard : MonoBehaviour {
 		wwwform.AddField ("player_name", player_name);
 		WWW www = new WWW (url, wwwform);
 		
-		while (!www.isDone)
-		  {
-			// continue
-		  }
+		StartCoroutine(Wait());
 		
-		JSONNode responseJSON = JSON.Parse(www.text);
-		if(responseJSON["status"]["code"].AsInt == 200){
-			PlayerPrefs.SetString("player_name", player_name);
-			GameObject formPanel = GameObject.Find("Form Panel");
-			formPanel.SetActive(false);
-			StartCoroutine(GetScoreboard());
-		} else {
-			
+		/* Espera a resposta sem travar o jogo */
+		IEnumerator Wait(){
+			yield return www;
+			JSONNode responseJSON = JSON.Parse(www.text);
+			if(responseJSON["status"]["code"].AsInt == 200){
+				PlayerPrefs.SetString("player_name", player_name);
+				GameObject formPanel = GameObject.Find("Form Panel");
+				formPanel.SetActive(false);
+				StartCoroutine(GetScoreboard());
+			} else {
+				
+			}
 		}
 	}
 	
