@@ -130,7 +130,7 @@ public class Orbit: MonoBehaviour {
 			/* Para que o usuário possa clicar em qualquer botão da tela e não apenas o arrastar (revert) */
 			if ((Input.GetKey("space") || Input.touchCount > 0) && enableTap == true)
 			{
-				if(orbitRadius <= 8){
+				if(orbitRadius <= orbitLimit){
 					orbitRadius += 0.15f;
 					orbitRoationSpeed -= 0.9f;
 				}
