@@ -54,7 +54,7 @@ public class WebServices : MonoBehaviour {
 			for (int i = 0; i < 40; i++)
 			{
 				rng.GetBytes(buffer);
-				int rnd = (int)(BitConverter.ToUInt32(buffer, 0) % 60u);
+				int rnd = (int)(BitConverter.ToUInt32(buffer, 0) % characters.Length);
 				str = str + characters[rnd];
 			}
 		}
