@@ -56,7 +56,6 @@ public class Scoreboard : MonoBehaviour {
 		
 		JSONNode scores = JSON.Parse(www.text);
 
-		int count = 1;
 		// Imprime o placar geral
 		for (int i = 0, j = scores["extra"]["length"].AsInt; i < j; i++){
 			outputText += (i + 1) + ": " + (string)scores["items"][i]["player_name"] + " - " + (string)scores["items"][i]["best_score"] + "\n";
