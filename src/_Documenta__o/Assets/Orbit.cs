@@ -36,7 +36,7 @@ public class Orbit: MonoBehaviour {
 	static public int difficult;
 	private int scoreDelay;
 	private int thisScore;
-	private int d;
+	private int difficultTicks;
 
 	private bool hasShield;
 	private bool hasBoost;
@@ -218,14 +218,14 @@ public class Orbit: MonoBehaviour {
 		
 	/* Timer de dificuldade */
 	public IEnumerator StartDifficultClock () {
-		d = 0;
-		while(d < 49) {
+		difficultTicks = 0;
+		while(difficultTicks < 49) {
 			yield return new WaitForSeconds(10);
 			if(run == 1){
 				difficult++;
 				levelText.text = "Level: " + difficult;
 			}
-			d++;
+			difficultTicks++;
 		}
 	}
 		
