@@ -23,7 +23,7 @@ public class Asteroids : MonoBehaviour {
 
 	/* Ponto aleatório na faixa da órbita, entre o planeta e o limite */
 	public Vector3 RandomPoint () {
-		float angle = Random.Range(0f, 6.283f);
+		float angle = Random.Range(0f, System.MathF.Tau);
 		float radius = Random.Range(planetRadius, Orbit.orbitLimit);
 		return GetComponent<Orbit>().objectToOrbit.position + new Vector3(System.MathF.Cos(angle), System.MathF.Sin(angle), 0) * radius;
 	}
