@@ -152,7 +152,6 @@ namespace UnityEngine {
 		static HttpClient http = new();
 		System.Threading.Tasks.Task<string> task;
 		public string text => task.Result;
-		public bool isDone => task.IsCompleted;
 		public WWW (string url, WWWForm form) { task = http.PostAsync(url, new FormUrlEncodedContent(form.fields)).ContinueWith(t => t.Result.Content.ReadAsStringAsync().Result); }
 	}
 
